@@ -85,7 +85,8 @@ namespace BalanceExtension.Example
         /// </summary>
         public static string ReadScript(ExtensionModuleBase module, string path)
         {
-            return new StreamReader(module.GetType().Assembly.GetManifestResourceStream(path)).ReadToEnd();
+            using var reader = new StreamReader(module.GetType().Assembly.GetManifestResourceStream(path));
+            return reader.ReadToEnd();
         }
 
         private static void Print(MainMenuItemNode node, string indent)

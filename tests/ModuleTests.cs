@@ -45,11 +45,11 @@ namespace BalanceExtension.Tests
         [InlineData("BalanceConsolidatedReportsMenuItem", "Сводные отчеты", "https://r", "https://r/parusjs/embedded.html", "BalanceConsolidatedReports")]
         [InlineData("BalanceCompareReportMenuItem", "Протоколы сравнения отчетов", "https://r/", "https://r/parusjs/embedded.html", "BalanceCompareReports")]
         [InlineData("BalanceAboutBoxMenuItem", "Сведение отчетности Онлайн - О программе", "r", "http://r/parusjs/aboutbox.html", "stub")]
-        public async Task ItemSendsCaptionAndLink(string item, string caption, string baseUrl, string page, string unitCode)
+        public async Task ItemSendsCaptionAndLink(string item, string caption, string baseUrl, string pageUrl, string unitCode)
         {
             var sent = await Program.Open(new Module(), item, Settings(baseUrl));
             Assert.Equal(caption, sent["Caption"]);
-            Assert.Equal($"{page}?loggedUserHandler=h;Org&unitCode={unitCode}"
+            Assert.Equal($"{pageUrl}?loggedUserHandler=h;Org&unitCode={unitCode}"
                 + "&embeddedMode=1&sessionIdent=1&login=ivanov&password=42", sent["Url"]);
         }
 
