@@ -49,7 +49,7 @@ namespace BalanceExtension.Tests
         {
             var sent = await Program.Open(new Module(), item, Settings(baseUrl));
             Assert.Equal(caption, sent["Caption"]);
-            Assert.Equal($"{pageUrl}?loggedUserHandler=h;Org&unitCode={unitCode}"
+            Assert.Equal($"{pageUrl}?loggedUserHandler=h%3BOrg&unitCode={unitCode}"
                 + "&embeddedMode=1&sessionIdent=1&login=ivanov&password=42", sent["Url"]);
         }
 

@@ -5,6 +5,7 @@ using ParusClient.Activities;
 using Parus.Common.Options;
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Threading.Tasks;
 
 namespace BalanceExtension.Activities
@@ -71,14 +72,14 @@ namespace BalanceExtension.Activities
             }
 
             // адрес обработчика данных вызывающей системы для плагина
-            var url = await _optionsProvider.GetOptionValue<string>("BalanceOnlineIntegrateHandler") + ";" + sessionContext.CompanyName;
+            var url = WebUtility.UrlEncode(await _optionsProvider.GetOptionValue<string>("BalanceOnlineIntegrateHandler") + ";" + sessionContext.CompanyName);
 
             var slash = baseUrl.EndsWith('/') ? "" : "/";
             _linkUrl = $"{baseUrl}{slash}parusjs/{_embedUrl}?loggedUserHandler={url}&unitCode={_unitCode}"
                 + $"&embeddedMode=1"
                 + $"&sessionIdent=1"
-                + $"&login={sessionContext.UserName}"
-                + $"&password={sessionContext.SessionIdent}";
+                + $"&login={WebUtility.UrlEncode(sessionContext.UserName)}"
+                + $"&password={WebUtility.UrlEncode(sessionContext.SessionIdent)}";
 
             await base.InternalExecute(context);
         }
