@@ -23,9 +23,9 @@ namespace BalanceExtension
             {
                 "scripts/tab_listener.js",
             }),
-            MainMenuProcessorHook.Make("Balance", _completeBuilder),
-            MainMenuProcessorHook.Make("Monitoring", _completeBuilder),
-            MainMenuProcessorHook.Make("BudgAcntBalance", _restrictedBuilder),
+            MainMenuProcessorHook.Make("Balance", BuildCompleteMenu),
+            MainMenuProcessorHook.Make("Monitoring", BuildCompleteMenu),
+            MainMenuProcessorHook.Make("BudgAcntBalance", BuildRestrictedMenu),
 
             MainMenuItemBuilderHook.Make(new Dictionary<string, Func<Sequence>>
             {
@@ -51,7 +51,7 @@ namespace BalanceExtension
                 },
             }),
         };
-        private static IMainMenu _completeBuilder(IMainMenu mainMenu)
+        private static IMainMenu BuildCompleteMenu(IMainMenu mainMenu)
         {
             mainMenu.Root.Children.FirstOrDefault(x => x.Value.Name == "{EA4C0940-7381-4D02-BAC5-AA567EAAD93A}")?.Children
                 .AddRange(new[]
@@ -96,7 +96,7 @@ namespace BalanceExtension
                     });
             return mainMenu;
         }
-        private static IMainMenu _restrictedBuilder(IMainMenu mainMenu)
+        private static IMainMenu BuildRestrictedMenu(IMainMenu mainMenu)
         {
             mainMenu.Root.Children.FirstOrDefault(x => x.Value.Name == "{BA073333-DFBC-4BA3-8EA7-172F3F6B4FEE}")?.Children
                 .AddRange(new[]
