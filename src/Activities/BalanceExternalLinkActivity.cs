@@ -72,10 +72,10 @@ namespace BalanceExtension.Activities
             }
 
             // адрес обработчика данных вызывающей системы для плагина
-            var url = WebUtility.UrlEncode(await _optionsProvider.GetOptionValue<string>("BalanceOnlineIntegrateHandler") + ";" + sessionContext.CompanyName);
+            var handlerUrl = WebUtility.UrlEncode(await _optionsProvider.GetOptionValue<string>("BalanceOnlineIntegrateHandler") + ";" + sessionContext.CompanyName);
 
             var slash = baseUrl.EndsWith('/') ? "" : "/";
-            _linkUrl = $"{baseUrl}{slash}parusjs/{_embedUrl}?loggedUserHandler={url}&unitCode={_unitCode}"
+            _linkUrl = $"{baseUrl}{slash}parusjs/{_embedUrl}?loggedUserHandler={handlerUrl}&unitCode={_unitCode}"
                 + $"&embeddedMode=1"
                 + $"&sessionIdent=1"
                 + $"&login={WebUtility.UrlEncode(sessionContext.UserName)}"
